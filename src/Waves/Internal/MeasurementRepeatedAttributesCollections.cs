@@ -1,0 +1,186 @@
+using System.Collections.Generic;
+using NationalInstruments.InstrumentFramework.RFSigAn;
+using NationalInstruments.InstrumentFramework.RFmx.RFSigAn;
+using AF = NationalInstruments.InstrumentFramework.RFmx.Vna.Internal.AttributeFactory;
+using RfsaAF = NationalInstruments.InstrumentFramework.RFmx.RFSigAn.AttributeFactory;
+using NationalInstruments.InstrumentFramework;
+using NationalInstruments.InstrumentFramework.RFmx.Vna.Internal;
+using NationalInstruments.InstrumentFramework.RFmx.Vna.Internal.Attributes;
+
+namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
+{
+    internal static class MeasurementRepeatedAttributesCollections
+    {
+        private const string WavesMeasurementFolder = "Wave";
+
+        public static IEnumerable<IRepeatedAttributesCollection> CreateRepeatedAttributesCollections(AttributeCreationInfo attributeCreationInfo)
+        {
+            var CollectionList = new List<IRepeatedAttributesCollection>();
+            
+            CollectionList.Add(RepeatedAttributesCollectionFactory.CreateRepeatedAttributesCollection(
+                RfsaAF.CreateIntegerCoercibleAttribute(
+                    AttributeAccess.MeasurementReadWrite,
+                    UpdateBehavior.ReconfigurableWhileMeasurementEnabled,
+                    13639682,
+                    new Dictionary<string, int>
+                    {
+                        { "VNASignal", 0 }
+                    },
+                    isDataCaptureConfigurationSignal: true,
+                    isDataCaptureConfigurationRecommended: false,
+                    displayName: "Number of Waves",
+                    tag: AttributeTag.Waves_NumberOfWaves.ToString(),
+                    folderName: WavesMeasurementFolder,
+                    stateChecker: new DefaultStateChecker(),
+                    defaultValue: 1,
+                    unitsChecker: new DefaultMetricUnitsChecker(Units.None),
+                    range: new Range(1, int.MaxValue),
+                    canBeCoerced: true),
+                RfsaAF.CreateEnumAttribute(
+                    AttributeAccessBehavior.MonitorModeReadOnly,
+                    UpdateBehavior.ReconfigurableOnlyWhenMeasurementDisabled,
+                    0,
+                    new Dictionary<string, int>
+                    {
+                        { "VNASignal", 0 }
+                    },
+                    false,
+                    false,
+                    "Index",
+                    AttributeTag.Waves_Index.ToString(),
+                    WavesMeasurementFolder,
+                    new DefaultStateChecker(),
+                    new Dictionary<long, string> { { 0, "0" } },
+                    0,
+                    true,
+                    false),
+                CreateWavesInstance,
+                attributeCreationInfo));
+
+            return CollectionList;
+        }
+
+        public static IRepeatedAttributeGroup CreateWavesInstance(IRepeatedAttributesCollection parent, int index)
+        {
+            // The wave index becomes the "Waveswave" selector value of every attribute in the
+            // group, which keeps each wave's settings apart.
+            IEnumerable<IDriverAttribute> attributes = CreateWavesAttributes(index, parent.AttributeCreationInfo);
+            IEnumerable<IRepeatedAttributesCollection> subCollections = new List<IRepeatedAttributesCollection>();
+            // These three tags identify a wave within the group. They name the selected wave and
+            // its two ports, not the receiver or format.
+            IEnumerable<string> attributeIds = new List<string>
+            {
+                    AttributeTag.Waves_SelectedWave.ToString(),
+                    AttributeTag.Waves_SourcePort.ToString(),
+                    AttributeTag.Waves_ReceiverPort.ToString()
+            };
+
+            return RepeatedAttributeGroupFactory.CreateRepeatedAttributeGroup(attributes, subCollections, attributeIds);
+        }
+
+        private static IEnumerable<IDriverAttribute> CreateWavesAttributes(int index, AttributeCreationInfo attributeCreationInfo)
+        {
+            // These identifiers are passed both to the individual attributes and to
+            // SelectedWaveAttribute, so one value must not be changed without the other.
+            const int wavesReceiver = 13639683;
+            const int wavesReceiverPort = 13639684;
+            const int wavesSourcePort = 13639685;
+            const int wavesFormat = 13639686;
+
+            // One instance is shared by the receiver and both port attributes. The selected wave
+            // attribute gets its own instance created with true instead of false.
+            IStateChecker waveMeasurementEnabledTwoDefaultPortsEnabled = new TwoDefaultAvailablePortsBasedVisibilityStateChecker(AttributeTag.Waves_ReceiverPort.ToString(), false);
+            var CollectionList = new List<IDriverAttribute>();
+
+            // Receiver signal enum
+            CollectionList.Add(RfsaAF.CreateEnumAttribute(
+                AttributeAccess.MeasurementReadWrite,
+                UpdateBehavior.ReconfigurableWhileMeasurementEnabled,
+                wavesReceiver,
+                new Dictionary<string, int>
+                {
+                    { "VNASignal", 0 },
+                    { "Waveswave", index }
+                },
+                true,
+                false,
+                "Receiver",
+                AttributeTag.Waves_Receiver.ToString(),
+                WavesMeasurementFolder,
+                waveMeasurementEnabledTwoDefaultPortsEnabled,
+                new Dictionary<long, string>
+                    {  { 0L, "Test" },
+                       { 1L, "Reference" } },
+                0L,
+                isVisible: true,
+                isReadOnly: false));
+
+            // Receiver Port Attribute
+            CollectionList.Add(RfsaAF.CreateSelectedPortAttribute(    
+                wavesReceiverPort,
+                new Dictionary<string, int>
+                {
+                    { "VNASignal", 0 },
+                    { "Waveswave", index }
+                },
+                AttributeTag.Waves_ReceiverPort.ToString(),
+                "Receiver Port",
+                "Receiver Pin",
+                new CompositeStateChecker(SelectedPortAttribute.CreateNonDefaultPortValueStateChecker(AttributeTag.Waves_ReceiverPort.ToString()), waveMeasurementEnabledTwoDefaultPortsEnabled, new ConfigureSelectedPortIfDummyDefaultStateChecker("NoPortSelected")),
+                attributeCreationInfo.PinMapService,
+                false));
+
+            // Source Port Attribute
+            CollectionList.Add(RfsaAF.CreateSelectedPortAttribute(
+                wavesSourcePort,
+                new Dictionary<string, int>
+               {
+                   { "VNASignal", 0 },
+                   { "Waveswave", index }
+               },
+                AttributeTag.Waves_SourcePort.ToString(),
+                "Source Port",
+                "Source Pin",
+                new CompositeStateChecker(SelectedPortAttribute.CreateNonDefaultPortValueStateChecker(AttributeTag.Waves_SourcePort.ToString()), waveMeasurementEnabledTwoDefaultPortsEnabled, new ConfigureSelectedPortIfDummyDefaultStateChecker("NoPortSelected")),
+                attributeCreationInfo.PinMapService,
+                false));
+
+            // Selected Wave Attribute
+            CollectionList.Add(new SelectedWaveAttribute(
+                index,
+                WavesMeasurementFolder,
+                new TwoDefaultAvailablePortsBasedVisibilityStateChecker(AttributeTag.Waves_ReceiverPort.ToString(), true),
+                wavesReceiver,
+                wavesReceiverPort,
+                wavesSourcePort));
+
+            // Format Attribute            
+            CollectionList.Add(RfsaAF.CreateEnumAttribute(
+                AttributeAccess.MeasurementReadWrite,
+                UpdateBehavior.ReconfigurableWhileMeasurementEnabled,
+                wavesFormat,
+                new Dictionary<string, int>
+                {
+                    { "VNASignal", 0 },
+                    { "Waveswave", index }
+                },
+                true,
+                false,
+                "Format",
+                AttributeTag.Waves_Format.ToString(),
+                WavesMeasurementFolder,
+                new DefaultStateChecker(),
+                new Dictionary<long, string>
+                {
+                         { 0L, Format.Magnitude.ToString() },
+                         { 1L, Format.Phase.ToString() },
+                         { 2L, Format.Complex.ToString() },
+                },
+                0L,
+                true,
+                false));
+
+            return CollectionList;
+        }
+    }
+}
