@@ -51,6 +51,11 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal
         Calibration_Ports,
 
         /// <summary>
+        /// Specifies whether the calibration ports share one vCal resource (Coupled) or not.
+        /// </summary>
+        Calibration_PortSpecification,
+
+        /// <summary>
         /// Specifies the selection for Deembedding for VNA Measurement.
         /// </summary>
         Correction_Enabled,

@@ -1,7 +1,6 @@
 #nullable enable
 using NationalInstruments.InstrumentFramework.RF;
 using NationalInstruments.InstrumentFramework.RFSigAn;
-using NationalInstruments.InstrumentFramework.RFmx.Vna.Presentation.Views;
 
 namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal
 {

@@ -71,4 +71,19 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal
         /// </summary>
         B22 = 7,
     }
+
+    /// <summary>
+    /// Specifies the magnitude units of the waves trace. Where a name matches a value of the
+    /// Waves_MagnitudeUnits attribute, it takes that value.
+    /// </summary>
+    internal enum WavesMagnitudeUnits
+    {
+        DBM = 0,
+        DBmV = 1,
+        DBuV = 2,
+        DBPower = 3,
+        UnsignedLinear = 4,
+        Linear = 5,
+        Degrees = 6,
+    }
 }

@@ -1,10 +1,7 @@
 using NationalInstruments.InstrumentFramework.RF.Internal.Attributes;
 using NationalInstruments.InstrumentFramework.RFmx.RFSigAn;
-using NationalInstruments.InstrumentFramework.RFmx.Vna.Internal.Attributes.AttributeTags;
-using NationalInstruments.InstrumentFramework.RFmx.Vna.Internal.Attributes.AttributeValues;
 using System;
 using System.Collections.Generic;
-using static NationalInstruments.InstrumentFramework.RFmx.Vna.Internal.Attributes.AttributeTags.AttributeTags;
 
 namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal.Attributes
 {

@@ -47,13 +47,13 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.SParams.Internal
                     { VnaSignalInstanceTag, DefaultInstanceID },
                     { SParamInstanceTag, DefaultInstanceID }
                 },
-                isMultipleMeasurementsSupported: true,
-                hasStaticPropertiesVisible: false,
-                displayName: Measurement.MeasurementName,
+                configureToRFmx: true,
+                resultOnlyUsage: false,
+                label: Measurement.MeasurementName,
                 tag: AttributeTag.SParams_MeasurementEnabled.ToString(),
-                folder: MeasurementFolder,
-                stateCheckers: new DefaultStateChecker(),
-                measurement: true));
+                grouping: MeasurementFolder,
+                stateChecker: new DefaultStateChecker(),
+                value: true));
 
                 // Magnitude units: 0 is dB, 1 is linear; default 0 (dB). Keyed only by the signal
                 // instance, so one value covers every S-parameter.
