@@ -111,7 +111,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Calset Loaded Successfully.
+        ///   Looks up a localized string similar to Calset Loaded Successfully{0}{1}.
         /// </summary>
         internal static string CalsetLoadSuccessfulMessage {
             get {
@@ -138,7 +138,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Calset Saved Successfully.
+        ///   Looks up a localized string similar to Calset Saved Successfully{0}{1}.
         /// </summary>
         internal static string CalsetSaveSuccessfulMessage {
             get {
