@@ -34,19 +34,12 @@ namespace NationalInstruments.InstrumentFramework.RFmx.RFSigAn
 
     public interface IDeviceCapabilities { }
 
+    /// <summary>Access in controller and monitor mode; nothing here reads it.</summary>
     public sealed class AttributeAccessBehavior
     {
-        public AttributeAccessBehavior(AttributeAccess controllerModeAccess, AttributeAccess monitorModeAccess)
-        {
-            ControllerModeAccess = controllerModeAccess;
-            MonitorModeAccess = monitorModeAccess;
-        }
+        public static AttributeAccessBehavior MonitorModeReadOnly { get; } = new AttributeAccessBehavior();
 
-        public AttributeAccess ControllerModeAccess { get; }
-        public AttributeAccess MonitorModeAccess { get; }
-        public static AttributeAccessBehavior MonitorModeReadOnly { get; } = new AttributeAccessBehavior(AttributeAccess.ReadWrite, AttributeAccess.ReadOnly);
-
-        public static implicit operator AttributeAccessBehavior(AttributeAccess access) => new AttributeAccessBehavior(access, access);
+        public static implicit operator AttributeAccessBehavior(AttributeAccess access) => new AttributeAccessBehavior();
     }
 
     public sealed class SelectorStringActionBuilder { }
@@ -158,22 +151,17 @@ namespace NationalInstruments.InstrumentFramework.RFmx.RFSigAn
 
     public sealed class DefaultMetricUnitsChecker : IUnitsChecker
     {
-        public DefaultMetricUnitsChecker(Units units) { Units = units; }
-        public Units Units { get; }
+        public DefaultMetricUnitsChecker(Units units) { }
     }
 
     public sealed class EnumValueBasedUnitsChecker<T> : IUnitsChecker
     {
-        public EnumValueBasedUnitsChecker(string tag, IDictionary<T, Units> unitsByValue) { Tag = tag; UnitsByValue = unitsByValue; }
-        public string Tag { get; }
-        public IDictionary<T, Units> UnitsByValue { get; }
+        public EnumValueBasedUnitsChecker(string tag, IDictionary<T, Units> unitsByValue) { }
     }
 
     public sealed class Range
     {
-        public Range(long minimum, long maximum) { Minimum = minimum; Maximum = maximum; }
-        public long Minimum { get; }
-        public long Maximum { get; }
+        public Range(long minimum, long maximum) { }
     }
 
     public sealed class LimitedConfigurationChangeAttribute
@@ -211,7 +199,6 @@ namespace NationalInstruments.InstrumentFramework.RFmx.RFSigAn
             SelectorStringBuilder = selectorStringBuilder;
             Label = label;
             Tag = tag;
-            Grouping = grouping;
             StateChecker = stateChecker ?? new DefaultStateChecker();
             _currentValue = DefaultValue = value;
         }
@@ -219,7 +206,6 @@ namespace NationalInstruments.InstrumentFramework.RFmx.RFSigAn
         public int Identifier { get; }
         public string Label { get; }
         public string Tag { get; }
-        public string Grouping { get; }
         public ISelectorStringBuilder SelectorStringBuilder { get; }
         public IStateChecker StateChecker { get; }
         public T DefaultValue { get; }
@@ -482,15 +468,13 @@ namespace NationalInstruments.InstrumentFramework.RFmx.RFSigAn
 
         public double[] FrequencyList { get; set; } = Array.Empty<double>();
 
-        public int ErrorCode { get; private set; }
-
         public override string CurrentValueAsString => CurrentValue == null ? string.Empty :
             string.Join(", ", CurrentValue.XValues.Zip(CurrentValue.YValues, (x, y) => FormattableString.Invariant($"({x:G6}, {y:G6})")));
 
         public override void Query(IFDriverOperations driverOperations, IChannelParameters channelParameter = null)
         {
             var operations = (IDriverOperations)driverOperations;
-            ErrorCode = _fetch(operations, SelectorStringBuilder.GetSelectorString(operations, SelectorStringUtility.QueryActions), 10.0, FrequencyList, out var waveform);
+            _fetch(operations, SelectorStringBuilder.GetSelectorString(operations, SelectorStringUtility.QueryActions), 10.0, FrequencyList, out var waveform);
             SetQueriedValue(waveform);
         }
     }
@@ -509,14 +493,12 @@ namespace NationalInstruments.InstrumentFramework.RFmx.RFSigAn
             _fetch = fetch;
         }
 
-        public int ErrorCode { get; private set; }
-
         public override string CurrentValueAsString => CurrentValue == null ? string.Empty :
             string.Join("; ", CurrentValue.Select(x => string.Join(", ", x.Samples)));
 
         public override void Query(IFDriverOperations driverOperations, IChannelParameters channelParameter = null)
         {
-            ErrorCode = _fetch((IDriverOperations)driverOperations, _selectorStringsBuilder.GetSelectorStrings(), 10.0, out var waveforms);
+            _fetch((IDriverOperations)driverOperations, _selectorStringsBuilder.GetSelectorStrings(), 10.0, out var waveforms);
             SetQueriedValue(waveforms);
         }
     }
@@ -575,7 +557,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.RFSigAn
             new Dictionary<string, int>(((IRFmxAttribute)attribute).SelectorStringBuilder.BaseSelectorStringDictionary) { [specifier] = index };
 
         public static AttributeAccessBehavior GetAttributeAccessBehavior(AttributeAccess controllerModeAccess, AttributeAccess monitorModeAccess) =>
-            new AttributeAccessBehavior(controllerModeAccess, monitorModeAccess);
+            new AttributeAccessBehavior();
     }
 }
 

@@ -195,17 +195,11 @@ namespace NationalInstruments.InstrumentFramework.RFSigAn
         public IPinMapService PinMapService { get; }
     }
 
-    public interface IMarkerCollection
-    {
-        IList<string> Markers { get; }
-    }
+    public interface IMarkerCollection { }
 
     public static class MarkerCollectionFactory
     {
-        private sealed class MarkerCollection : IMarkerCollection
-        {
-            public IList<string> Markers { get; } = new List<string>();
-        }
+        private sealed class MarkerCollection : IMarkerCollection { }
 
         public static IMarkerCollection CreateDefaultMarkerCollection() => new MarkerCollection();
     }

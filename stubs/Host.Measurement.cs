@@ -84,9 +84,7 @@ namespace NationalInstruments.InstrumentFramework.RFSigAn
     public interface IMeasurement
     {
         string Name { get; }
-        InstrumentFramework.IDriverAttribute MeasurementEnabledAttribute { get; }
         IMeasurementSettingsPanel SettingsPanel { get; }
-        IEnumerable<ITrace> DefaultVisibleTraces { get; }
         IEnumerable<InstrumentFramework.IDriverAttribute> CreateAttributes();
         IEnumerable<string> GetDataCaptureConfigurationAttributesTag();
         IEnumerable<InstrumentFramework.IDriverAttribute> CreateResults();
@@ -99,14 +97,8 @@ namespace NationalInstruments.InstrumentFramework.RFSigAn
     {
         protected BaseMeasurement(IEnumerable<InstrumentFramework.IDriverAttribute> modeAttributes, IMarkerCollection modeMarkerCollection, AttributeCreationInfo attributeCreationInfo)
         {
-            ModeAttributes = modeAttributes;
-            ModeMarkerCollection = modeMarkerCollection;
-            AttributeCreationInfo = attributeCreationInfo;
         }
 
-        public IEnumerable<InstrumentFramework.IDriverAttribute> ModeAttributes { get; }
-        public IMarkerCollection ModeMarkerCollection { get; }
-        public AttributeCreationInfo AttributeCreationInfo { get; }
         public abstract string Name { get; }
         public abstract string ShortName { get; }
         public abstract bool SupportsCompositeMeasurement { get; }
@@ -307,8 +299,6 @@ namespace NationalInstruments.InstrumentFramework.RFSigAn
     public interface ITrace
     {
         string Name { get; }
-        string Lexicon { get; }
-        IEnumerable<InstrumentFramework.IDriverAttribute> Availability { get; }
         IPlotManager PlotManager { get; }
         IPlotLabelStrategy UnitsLabel { get; }
     }
@@ -317,35 +307,31 @@ namespace NationalInstruments.InstrumentFramework.RFSigAn
     {
         private sealed class Trace : ITrace
         {
-            public Trace(IEnumerable<InstrumentFramework.IDriverAttribute> availability, string name, string lexicon, IPlotManager plotManager, IPlotLabelStrategy unitsLabel)
+            public Trace(string name, IPlotManager plotManager, IPlotLabelStrategy unitsLabel)
             {
-                Availability = availability;
                 Name = name;
-                Lexicon = lexicon;
                 PlotManager = plotManager;
                 UnitsLabel = unitsLabel;
             }
 
             public string Name { get; }
-            public string Lexicon { get; }
-            public IEnumerable<InstrumentFramework.IDriverAttribute> Availability { get; }
             public IPlotManager PlotManager { get; }
             public IPlotLabelStrategy UnitsLabel { get; }
         }
 
         public static ITrace CreateVnaMagnitudeTrace(IEnumerable<InstrumentFramework.IDriverAttribute> availability, string name, string lexicon, IPlotManager plotManager, IPlotLabelStrategy unitsLabel) =>
-            new Trace(availability, name, lexicon, plotManager, unitsLabel);
+            new Trace(name, plotManager, unitsLabel);
 
         public static ITrace CreateVnaPhaseTrace(IEnumerable<InstrumentFramework.IDriverAttribute> availability, string name, string lexicon, IPlotManager plotManager) =>
-            new Trace(availability, name, lexicon, plotManager, null);
+            new Trace(name, plotManager, null);
 
         public static ITrace CreateSmithChartTrace(IEnumerable<InstrumentFramework.IDriverAttribute> availability, string name, string lexicon,
             InstrumentFramework.IDriverAttribute frequencyAttribute, Controls.SmithDisplayModes displayMode, IPlotManager plotManager) =>
-            new Trace(availability, name, lexicon, plotManager, null);
+            new Trace(name, plotManager, null);
 
         public static ITrace CreatePolarChartTrace(IEnumerable<InstrumentFramework.IDriverAttribute> availability, string name, string lexicon,
             InstrumentFramework.IDriverAttribute frequencyAttribute, IPlotManager plotManager) =>
-            new Trace(availability, name, lexicon, plotManager, null);
+            new Trace(name, plotManager, null);
     }
 }
 
@@ -362,11 +348,9 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Mode
             : base(typeof(IModeFactory))
         {
             ModeName = modeName;
-            DisplayName = displayName;
         }
 
         public string ModeName { get; }
-        public string DisplayName { get; }
     }
 
     [MetadataAttribute]
@@ -375,11 +359,9 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Mode
     {
         public ExportMeasurementFactoryAttribute(string measurementName, string modeName) : base(typeof(IMeasurementFactory))
         {
-            MeasurementName = measurementName;
             ModeName = modeName;
         }
 
-        public string MeasurementName { get; }
         public string ModeName { get; }
     }
 
@@ -419,12 +401,10 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Mode
         public RFmxAttributeInfo(int identifier, string signalName, string tag, bool isMeasurementSpecific)
         {
             Identifier = identifier;
-            SignalName = signalName;
             Tag = tag;
         }
 
         public int Identifier { get; }
-        public string SignalName { get; }
         public string Tag { get; }
     }
 
@@ -432,10 +412,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Mode
     {
         public RFmxEnumAttributeInfo(int identifier, string signalName, string tag, Dictionary<long, string> valueNames) : base(identifier, signalName, tag, false)
         {
-            ValueNames = valueNames;
         }
-
-        public Dictionary<long, string> ValueNames { get; }
     }
 
     public interface IModeFactory

@@ -19,13 +19,13 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Mode
 {
     public sealed class SimulatedSession : DriverOperations
     {
-        public const int FrequencyListId = 13631490;
+        private const int FrequencyListId = 13631490;
         private const int PowerLevelId = 13631491;
         private const double Delay = 1e-9;
         private const string CalsetHeader = "VNA calset";
 
-        private static readonly MeasurementIds _sParams = new MeasurementIds("SParamssparam", 0, 13635587, 13635588, 13635589, 13635590, 13635591);
-        private static readonly MeasurementIds _waves = new MeasurementIds("Waveswave", 13639683, 13639684, 13639685, 13639686, 13639687, 13639688);
+        private static readonly MeasurementIds _sParams = new MeasurementIds("SParamssparam", 0, 13635587, 13635588, 13635590, 13635591);
+        private static readonly MeasurementIds _waves = new MeasurementIds("Waveswave", 13639683, 13639684, 13639685, 13639687, 13639688);
 
         private readonly Dictionary<(string, int), (object Value, RFmxInstrMXAttributeAuthor Author)> _store = new Dictionary<(string, int), (object, RFmxInstrMXAttributeAuthor)>();
         private readonly List<string> _ports;
@@ -211,6 +211,6 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Mode
             return (port == "all" ? _ports : new List<string> { port }).Select(x => signal.Length == 0 ? $"port::{x}" : $"{signal}/port::{x}");
         }
 
-        private sealed record MeasurementIds(string Specifier, int Receiver, int ReceiverPort, int SourcePort, int Format, int MagnitudeUnits, int PhaseTraceType);
+        private sealed record MeasurementIds(string Specifier, int Receiver, int ReceiverPort, int SourcePort, int MagnitudeUnits, int PhaseTraceType);
     }
 }
