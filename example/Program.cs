@@ -235,7 +235,7 @@ namespace VnaExample
         {
             foreach (var row in rows)
             {
-                Console.WriteLine(row.Children.Any() || row.Value.Length == 0 && !row.Visible ? $"{indent}[{row.Label}]" : $"{indent}{row.Label} = {row.Value}{(row.Visible ? string.Empty : " (hidden)")}");
+                Console.WriteLine(row.Children.Any() || row.Value.Length == 0 && !row.Visible ? $"{indent}[{row.Label}]" : $"{indent}{row.Label} = {row.Value}{(row.Visible ? string.Empty : " (hidden)")}{(row.FileDialog == null ? string.Empty : $" [file dialog {row.FileDialog}]")}");
                 PrintRows(row.Children, indent + "  ");
             }
         }

@@ -114,34 +114,37 @@ namespace NationalInstruments.InstrumentFramework.RFSigAn
         public abstract IEnumerable<ITrace> CreateTraces(IEnumerable<InstrumentFramework.IDriverAttribute> modeAttributes, IEnumerable<IRepeatedAttributesCollection> measurementResultCollections, IMarkerCollection markerCollection);
     }
 
-    /// <summary>A panel row, or a titled group of rows (Children).</summary>
+    /// <summary>A panel row, or a titled group of rows (Children); a file path row names its file dialog.</summary>
     public interface IViewModelAttribute
     {
         string Label { get; }
         string Value { get; }
         bool Visible { get; }
         IEnumerable<IViewModelAttribute> Children { get; }
+        string FileDialog { get; }
     }
 
     public sealed class ViewModelAttribute : IViewModelAttribute
     {
-        public ViewModelAttribute(string label, string value, bool visible, IEnumerable<IViewModelAttribute> children = null)
+        public ViewModelAttribute(string label, string value, bool visible, IEnumerable<IViewModelAttribute> children = null, string fileDialog = null)
         {
             Label = label;
             Value = value;
             Visible = visible;
             Children = children ?? Enumerable.Empty<IViewModelAttribute>();
+            FileDialog = fileDialog;
         }
 
         public string Label { get; }
         public string Value { get; }
         public bool Visible { get; }
         public IEnumerable<IViewModelAttribute> Children { get; }
+        public string FileDialog { get; }
 
-        public static IViewModelAttribute FromAttribute(InstrumentFramework.IDriverAttribute attribute)
+        public static IViewModelAttribute FromAttribute(InstrumentFramework.IDriverAttribute attribute, string fileDialog = null)
         {
             var rfmxAttribute = (IRFmxAttribute)attribute;
-            return new ViewModelAttribute(rfmxAttribute.Label, rfmxAttribute.CurrentValueAsString, rfmxAttribute.Visible);
+            return new ViewModelAttribute(rfmxAttribute.Label, rfmxAttribute.CurrentValueAsString, rfmxAttribute.Visible, null, fileDialog);
         }
     }
 
@@ -187,6 +190,7 @@ namespace NationalInstruments.InstrumentFramework.RFSigAn
         IEnumerable<IViewModelAttribute> CreateGroupWithAttributes(string title, IEnumerable<IViewModelAttribute> attributes);
         IEnumerable<IViewModelAttribute> CreateViewModelAttributesFromCollection(string indexTag, Dictionary<string, IRepeatedAttributesCollection> attributeCollectionDictionary);
         IEnumerable<IViewModelAttribute> CreateViewModelAttributesFromTags(IEnumerable<string> tags, Dictionary<string, InstrumentFramework.IDriverAttribute> attributeDictionary);
+        IViewModelAttribute CreateFilePathViewModelAttribute(string tag, Dictionary<string, InstrumentFramework.IDriverAttribute> attributeDictionary, string dialogTitle, string fileFilter);
     }
 
     /// <summary>Builds plain rows: one per attribute found, in the order of the tags (per entry for a collection).</summary>
@@ -195,7 +199,7 @@ namespace NationalInstruments.InstrumentFramework.RFSigAn
         public IEnumerable<IViewModelAttribute> CreateViewModelAttributesFromCollection(string indexTag, Dictionary<string, IRepeatedAttributesCollection> attributeCollectionDictionary,
             IEnumerable<IEnumerable<string>> rows, bool isNumbered) =>
             attributeCollectionDictionary[indexTag].RepeatedAttributeGroupsList.SelectMany(group =>
-                rows.SelectMany(row => row).Select(tag => group.Attributes.GetAttributeFromTag(tag)).Where(x => x != null).Select(ViewModelAttribute.FromAttribute)).ToList();
+                rows.SelectMany(row => row).Select(tag => group.Attributes.GetAttributeFromTag(tag)).Where(x => x != null).Select(x => ViewModelAttribute.FromAttribute(x))).ToList();
 
         public IEnumerable<IViewModelAttribute> CreateViewModelAttributesFromTags(IEnumerable<IEnumerable<string>> rows, Dictionary<string, InstrumentFramework.IDriverAttribute> attributeDictionary) =>
             CreateViewModelAttributesFromTags(rows.SelectMany(row => row), attributeDictionary);
@@ -204,10 +208,13 @@ namespace NationalInstruments.InstrumentFramework.RFSigAn
             new[] { new ViewModelAttribute(title, string.Empty, true, attributes.ToList()) };
 
         public IEnumerable<IViewModelAttribute> CreateViewModelAttributesFromCollection(string indexTag, Dictionary<string, IRepeatedAttributesCollection> attributeCollectionDictionary) =>
-            attributeCollectionDictionary[indexTag].RepeatedAttributeGroupsList.SelectMany(group => group.Attributes).Select(ViewModelAttribute.FromAttribute).ToList();
+            attributeCollectionDictionary[indexTag].RepeatedAttributeGroupsList.SelectMany(group => group.Attributes).Select(x => ViewModelAttribute.FromAttribute(x)).ToList();
 
         public IEnumerable<IViewModelAttribute> CreateViewModelAttributesFromTags(IEnumerable<string> tags, Dictionary<string, InstrumentFramework.IDriverAttribute> attributeDictionary) =>
             tags.Where(attributeDictionary.ContainsKey).Select(tag => ViewModelAttribute.FromAttribute(attributeDictionary[tag])).ToList();
+
+        public IViewModelAttribute CreateFilePathViewModelAttribute(string tag, Dictionary<string, InstrumentFramework.IDriverAttribute> attributeDictionary, string dialogTitle, string fileFilter) =>
+            ViewModelAttribute.FromAttribute(attributeDictionary[tag], $"{dialogTitle}: {fileFilter}");
     }
 
     public interface IMeasurementSettingsPanel { }

@@ -24,6 +24,7 @@ namespace Vna.Tests
             Assert.Equal(new[] { "Sweep", "Averaging", "Correction", "Calibration" }, items.Select(x => x.UniqueIdentifier));
             Assert.Equal(new[] { "", "Timing", "Port Subset" }, items[0].CreateAttributes().Select(x => x.Label));
             Assert.Contains(items[2].CreateAttributes().Single(x => x.Label == "Advanced").Children, x => x.Label == "De-embedding File Path");
+            Assert.Contains(items[3].CreateAttributes().SelectMany(x => x.Children), x => x.Label == "Save Calset File Path" && x.FileDialog.StartsWith("Save File As: Calset File (*.cst)|*.cst;*.ncst"));
 
             var sParameters = host.Measurements.Single(x => x.Measurement.Name == "S-Parameters");
             var attributes = sParameters.Attributes.ToDictionary(x => ((IDriverAttribute)x).Tag);

@@ -53,13 +53,30 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal
                     (Strings.PortExtensionBlock, new[] { AttributeTag.PortExtension_PortName.ToString(), AttributeTag.PortExtension_Enabled.ToString(),
                         AttributeTag.PortExtension_Delay.ToString(), AttributeTag.PortExtension_DCLossEnabled.ToString(), AttributeTag.PortExtension_DCLoss.ToString() }),
                     (Strings.AdvancedSectionLabel, new[] { _deembeddingFilePathAttributeInfo.Tag })),
-                CreateListItem(tierTwoSettingsPanelBuilder, attributeDictionary, Strings.CalibrationLabel, Constants.CalibrationTierTwoListItemUniqueIdentifier,
-                    (string.Empty, new[] { AttributeTag.Calibration_Method.ToString(), AttributeTag.Calibration_Ports.ToString(), AttributeTag.Calibration_Orientation.ToString(),
-                        AttributeTag.Calibration_CommonConnectorType.ToString(), AttributeTag.Calibration_PortSpecification.ToString(),
-                        AttributeTag.Calibration_CommonResourceName.ToString(), AttributeTag.Calibrate_ActionButton.ToString() }),
-                    (string.Empty, new[] { AttributeTag.LoadCalset_FilePath.ToString(), AttributeTag.LoadCalset_ActionButton.ToString() }),
-                    (string.Empty, new[] { AttributeTag.SaveCalset_FilePath.ToString(), AttributeTag.SaveCalset_ActionButton.ToString() }))
+                InstrumentPanelsTierTwoListItemFactory.CreateInstrumentPanelsTierTwoListItem(Strings.CalibrationLabel, Constants.CalibrationTierTwoListItemUniqueIdentifier,
+                    () => CreateCalibrationGroups(tierTwoSettingsPanelBuilder, attributeDictionary))
             };
+        }
+
+        /// <summary>
+        /// The calibration settings, then the calset file paths with their file dialogs and buttons.
+        /// </summary>
+        private static IEnumerable<IViewModelAttribute> CreateCalibrationGroups(ITierTwoSettingsPanelBuilder tierTwoSettingsPanelBuilder, Dictionary<string, IDriverAttribute> attributeDictionary)
+        {
+            string calsetFileFilter = $"{Strings.CalsetFiles}{Constants.NCSTFileExtension}|{Strings.AllFiles}|*.*";
+            var calibrationTags = new[] { AttributeTag.Calibration_Method.ToString(), AttributeTag.Calibration_Ports.ToString(), AttributeTag.Calibration_Orientation.ToString(),
+                AttributeTag.Calibration_CommonConnectorType.ToString(), AttributeTag.Calibration_PortSpecification.ToString(),
+                AttributeTag.Calibration_CommonResourceName.ToString(), AttributeTag.Calibrate_ActionButton.ToString() };
+            return tierTwoSettingsPanelBuilder.CreateGroupWithAttributes(string.Empty, tierTwoSettingsPanelBuilder.CreateViewModelAttributesFromTags(calibrationTags, attributeDictionary))
+                .Concat(tierTwoSettingsPanelBuilder.CreateGroupWithAttributes(string.Empty, new[]
+                {
+                    tierTwoSettingsPanelBuilder.CreateFilePathViewModelAttribute(AttributeTag.LoadCalset_FilePath.ToString(), attributeDictionary, Strings.CalibrationLabel, calsetFileFilter)
+                }.Concat(tierTwoSettingsPanelBuilder.CreateViewModelAttributesFromTags(new[] { AttributeTag.LoadCalset_ActionButton.ToString() }, attributeDictionary))))
+                .Concat(tierTwoSettingsPanelBuilder.CreateGroupWithAttributes(string.Empty, new[]
+                {
+                    tierTwoSettingsPanelBuilder.CreateFilePathViewModelAttribute(AttributeTag.SaveCalset_FilePath.ToString(), attributeDictionary, Strings.SaveFileAs, calsetFileFilter)
+                }.Concat(tierTwoSettingsPanelBuilder.CreateViewModelAttributesFromTags(new[] { AttributeTag.SaveCalset_ActionButton.ToString() }, attributeDictionary))))
+                .ToList();
         }
 
         /// <summary>
