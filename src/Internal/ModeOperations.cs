@@ -47,9 +47,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal
 
         public int FetchSParamsMagnitudeTrace(string selectorString, double timeout, double[] frequencyList, out PointWaveform sparamsMagnitudeTrace)
         {
-            int error = _session.FetchMagnitudeTrace(selectorString, timeout, out double[] magnitude);
-            sparamsMagnitudeTrace = new PointWaveform(frequencyList, magnitude, new AxisUnits(GetMagnitudeUnitsLabel(SParamsMagnitudeUnitsAttributeId, _sparamsMagnitudeUnitsLabels)));
-            return error;
+            return FetchMagnitudeTrace(selectorString, timeout, frequencyList, SParamsMagnitudeUnitsAttributeId, _sparamsMagnitudeUnitsLabels, out sparamsMagnitudeTrace);
         }
 
         public int FetchSParamsPhaseTrace(string selectorString, double timeout, double[] frequencyList, out PointWaveform sparamsPhaseTrace)
@@ -69,9 +67,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal
 
         public int FetchWavesMagnitudeTrace(string selectorString, double timeout, double[] frequencyList, out PointWaveform wavesMagnitudeTrace)
         {
-            int error = _session.FetchMagnitudeTrace(selectorString, timeout, out double[] magnitude);
-            wavesMagnitudeTrace = new PointWaveform(frequencyList, magnitude, new AxisUnits(GetMagnitudeUnitsLabel(WavesMagnitudeUnitsAttributeId, _wavesMagnitudeUnitsLabels)));
-            return error;
+            return FetchMagnitudeTrace(selectorString, timeout, frequencyList, WavesMagnitudeUnitsAttributeId, _wavesMagnitudeUnitsLabels, out wavesMagnitudeTrace);
         }
 
         public int FetchWavesPhaseTrace(string selectorString, double timeout, double[] frequencyList, out PointWaveform wavesPhaseTrace)
@@ -145,10 +141,16 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal
             return 0;
         }
 
-        private string GetMagnitudeUnitsLabel(int magnitudeUnitsAttributeId, IDictionary<long, string> labels)
+        /// <summary>
+        /// The y units follow the magnitude units set in the driver.
+        /// </summary>
+        private int FetchMagnitudeTrace(string selectorString, double timeout, double[] frequencyList, int magnitudeUnitsAttributeId, IDictionary<long, string> unitsLabels,
+            out PointWaveform magnitudeTrace)
         {
+            int error = _session.FetchMagnitudeTrace(selectorString, timeout, out double[] magnitude);
             _session.GetIntegerAttribute(_signalSelectorStringBuilder.GetSelectorString(_session, SelectorStringUtility.QueryActions), magnitudeUnitsAttributeId, out long units);
-            return labels[units];
+            magnitudeTrace = new PointWaveform(frequencyList, magnitude, new AxisUnits(unitsLabels[units]));
+            return error;
         }
     }
 }
