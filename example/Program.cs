@@ -120,7 +120,8 @@ namespace VnaExample
             var attributes = AllAttributes();
             attributes.ForEach(x => x.Query(Session));
             attributes.ForEach(x => x.MarkClean());
-            attributes.ForEach(x => x.UpdateState(attributes.Cast<IDriverAttribute>().ToList(), null));
+            var driverAttributes = attributes.Cast<IDriverAttribute>().ToList();
+            attributes.ForEach(x => x.UpdateState(driverAttributes, null));
         }
 
         /// <summary>Runs the measurement: fetches every plot its checkers show, over the session's frequency list.</summary>

@@ -118,7 +118,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Mode
         public int FetchMagnitudeTrace(string selectorString, double timeout, out double[] magnitude)
         {
             var ids = Ids(selectorString);
-            long units = Convert.ToInt64(Read(SignalSelector, ids.MagnitudeUnits, 0L), CultureInfo.InvariantCulture);
+            GetIntegerAttribute(SignalSelector, ids.MagnitudeUnits, out long units);
             magnitude = Measure(selectorString).Select(x => ids == _sParams ? (units == 0 ? 20 * Math.Log10(x.Magnitude) : x.Magnitude) : WaveMagnitude(x, units)).ToArray();
             return 0;
         }
@@ -126,7 +126,8 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Mode
         /// <summary>Phase in degrees, wrapped into (-180, 180] or unwrapped along the device's delay.</summary>
         public int FetchPhaseTrace(string selectorString, double timeout, out double[] phase)
         {
-            bool unwrapped = Convert.ToInt64(Read(SignalSelector, Ids(selectorString).PhaseTraceType, 0L), CultureInfo.InvariantCulture) == 1;
+            GetIntegerAttribute(SignalSelector, Ids(selectorString).PhaseTraceType, out long phaseTraceType);
+            bool unwrapped = phaseTraceType == 1;
             var (receiverPort, sourcePort) = EntryPorts(selectorString);
             phase = Frequencies().Zip(Measure(selectorString), (f, x) =>
                 x == Complex.Zero ? 0 : unwrapped ? (receiverPort == sourcePort ? 0 : -360 * f * Delay) : x.Phase * 180 / Math.PI).ToArray();
@@ -148,7 +149,9 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Mode
         private (string, string) EntryPorts(string selectorString)
         {
             var ids = Ids(selectorString);
-            return (Convert.ToString(Read(selectorString, ids.ReceiverPort, string.Empty)), Convert.ToString(Read(selectorString, ids.SourcePort, string.Empty)));
+            GetStringAttribute(selectorString, ids.ReceiverPort, out string receiverPort);
+            GetStringAttribute(selectorString, ids.SourcePort, out string sourcePort);
+            return (receiverPort, sourcePort);
         }
 
         private Complex[] Measure(string selectorString)
@@ -158,9 +161,10 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Mode
             var sParameters = Frequencies().Select(f => receiverPort == sourcePort ? new Complex(0.1, 0) : Complex.FromPolarCoordinates(0.5, -2 * Math.PI * f * Delay));
             if (ids == _sParams) return sParameters.ToArray();
 
-            double powerDbm = Convert.ToDouble(Read($"{SignalSelector}/port::{sourcePort}", PowerLevelId, 0.0), CultureInfo.InvariantCulture);
+            GetDesiredDoubleAttribute($"{SignalSelector}/port::{sourcePort}", PowerLevelId, out double powerDbm);
             double a = Math.Sqrt(Math.Pow(10, (powerDbm - 30) / 10));
-            bool reference = Convert.ToInt64(Read(selectorString, ids.Receiver, 0L), CultureInfo.InvariantCulture) == 1;
+            GetIntegerAttribute(selectorString, ids.Receiver, out long receiver);
+            bool reference = receiver == 1;
             return sParameters.Select(s => reference ? (receiverPort == sourcePort ? new Complex(a, 0) : Complex.Zero) : s * a).ToArray();
         }
 
