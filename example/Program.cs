@@ -1,6 +1,7 @@
 // The start: a console host that does the host framework's part and no more. It composes the
-// plug-in with MEF, opens a simulated session, builds the mode and its measurements, applies the
-// settings given on the command line, configures, runs the measurement and prints the results.
+// plug-in with MEF, opens a simulated session, builds the mode and its measurements, configures the
+// session with the defaults, applies the settings given on the command line, configures what they
+// changed, runs the measurement and prints the results.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition.Hosting;
@@ -45,6 +46,7 @@ namespace VnaExample
                 Measurements.Add(new MeasurementParts(measurement, attributes, collections, traces));
             }
             ModeFactory.ResetUIOnlyAttributes(ModeAttributesByTag, AttributeResetReason.OpenSession);
+            Configure();
         }
 
         public IModeFactory ModeFactory { get; }

@@ -161,7 +161,14 @@ namespace NationalInstruments.InstrumentFramework.RFmx.RFSigAn
 
     public sealed class Range
     {
-        public Range(long minimum, long maximum) { }
+        public Range(long minimum, long maximum)
+        {
+            Minimum = minimum;
+            Maximum = maximum;
+        }
+
+        public long Minimum { get; }
+        public long Maximum { get; }
     }
 
     public sealed class LimitedConfigurationChangeAttribute
@@ -219,7 +226,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.RFSigAn
         public T CurrentValue
         {
             get => _currentValue;
-            set { _currentValue = value; IsDirty = true; }
+            set { _currentValue = Coerce(value); IsDirty = true; }
         }
 
         public virtual string CurrentValueAsString => Convert.ToString(CurrentValue, CultureInfo.InvariantCulture);
@@ -265,6 +272,9 @@ namespace NationalInstruments.InstrumentFramework.RFmx.RFSigAn
         public virtual void QueryUnvalidated(IFDriverOperations driverOperations) => Query(driverOperations);
 
         public virtual void QueryAuthorship(SigAn.IDriverOperations driverOperations) { }
+
+        /// <summary>The value a set keeps; the attribute's own rule, none by default.</summary>
+        protected virtual T Coerce(T value) => value;
 
         /// <summary>Sets the value as read from the driver, not as a user's change.</summary>
         protected void SetQueriedValue(T value) => _currentValue = value;
@@ -327,11 +337,17 @@ namespace NationalInstruments.InstrumentFramework.RFmx.RFSigAn
 
     public sealed class IntegerAttribute : Attribute<long>, IIntegerAttribute
     {
+        private readonly Range _coercionRange;
+
+        /// <summary>A value set outside <paramref name="coercionRange"/> is coerced to its nearest bound; without a range any value stays.</summary>
         public IntegerAttribute(AttributeAccess access, UpdateBehavior updateBehavior, int identifier, ISelectorStringBuilder selectorStringBuilder,
-            string label, string tag, string grouping, IStateChecker stateChecker, long value)
+            string label, string tag, string grouping, IStateChecker stateChecker, long value, Range coercionRange)
             : base(access, updateBehavior, identifier, selectorStringBuilder, label, tag, grouping, stateChecker, value)
         {
+            _coercionRange = coercionRange;
         }
+
+        protected override long Coerce(long value) => _coercionRange == null ? value : Math.Clamp(value, _coercionRange.Minimum, _coercionRange.Maximum);
     }
 
     public sealed class DoubleArrayAttribute : Attribute<double[]>
@@ -519,7 +535,8 @@ namespace NationalInstruments.InstrumentFramework.RFmx.RFSigAn
         public static IRFmxAttribute CreateIntegerCoercibleAttribute(AttributeAccess access, UpdateBehavior updateBehavior, int identifier, IDictionary<string, int> selectorString,
             bool isDataCaptureConfigurationSignal, bool isDataCaptureConfigurationRecommended, string displayName, string tag, string folderName,
             IStateChecker stateChecker, long defaultValue, IUnitsChecker unitsChecker, Range range, bool canBeCoerced) =>
-            new IntegerAttribute(access, updateBehavior, identifier, new DefaultSelectorStringBuilder(selectorString), displayName, tag, folderName, stateChecker, defaultValue);
+            new IntegerAttribute(access, updateBehavior, identifier, new DefaultSelectorStringBuilder(selectorString), displayName, tag, folderName, stateChecker, defaultValue,
+                canBeCoerced ? range : null);
 
         public static IRFmxAttribute CreateActionAttribute(AttributeAccess access, SigAn.ActionBehavior actionBehavior, string displayName, string tag, string folder,
             IStateChecker stateChecker, Action action) =>

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Vna.Tests
 {
-    /// <summary>Runs the example host as the start does: open, apply settings, configure.</summary>
+    /// <summary>Runs the example host as the start does: open and configure, apply settings, configure what they changed.</summary>
     internal static class Hosts
     {
         public static readonly string[] TwoPorts = { "port1", "port2" };

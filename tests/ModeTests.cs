@@ -45,7 +45,8 @@ namespace Vna.Tests
         [Fact]
         public void PortDependentSettingIsNotQueriedWhileItsPortIsNoValidPort()
         {
-            var host = new VnaHost(Hosts.TwoPorts);
+            var host = Hosts.Run();
+            ((NationalInstruments.InstrumentFramework.IAttribute)host.Find("Sweep_PowerLevelAndTestReceiverAttnPortName")).ResetValueToDefault();
             host.Session.SetDoubleAttribute("VNASignal::0/port::port1", 13631491, 7);
 
             host.Query();
@@ -65,6 +66,7 @@ namespace Vna.Tests
 
             Assert.Equal(new[] { 1e9, 1.5e9, 2e9 }, host.Stored("VNASignal::0", 13631490));
             Assert.Equal("1000000000,1500000000,2000000000", host.Value("FrequencyList"));
+            Assert.Equal(new[] { 1e9, 1.2e9, 3e9 }, Hosts.Run("FrequencyList=1e9,1.2e9,3e9").Stored("VNASignal::0", 13631490));
         }
 
         [Fact]
@@ -89,12 +91,24 @@ namespace Vna.Tests
         }
 
         [Fact]
+        public void CountsSetToZeroKeepOne()
+        {
+            var host = Hosts.Run("NumberOfPoints=0", "SParams_NumberOfSParameters=0");
+
+            Assert.Equal(("1", "1"), (host.Value("NumberOfPoints"), host.Value("SParams_NumberOfSParameters")));
+            Assert.Equal(new[] { 1e9 }, host.Stored("VNASignal::0", 13631490));
+        }
+
+        [Fact]
         public void J4_CouplingCopiesTheFirstPortsPowersToAllPorts()
         {
             var host = Hosts.Run("Sweep_PowerLevel=-5", "Sweep_TestReceiverAttn=3", "Sweep_PortSpecification=Coupled");
 
             Assert.Equal(-5.0, host.Stored("VNASignal::0/port::port2", 13631491));
             Assert.Equal(3.0, host.Stored("VNASignal::0/port::port2", 13631498));
+
+            host = Hosts.Run("Sweep_CommonPowerLevel=-4");
+            Assert.Equal((-4.0, -4.0), (host.Stored("VNASignal::0/port::port1", 13631491), host.Stored("VNASignal::0/port::port2", 13631491)));
         }
 
         [Fact]
