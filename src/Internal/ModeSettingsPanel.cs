@@ -67,15 +67,16 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal
             var calibrationTags = new[] { AttributeTag.Calibration_Method.ToString(), AttributeTag.Calibration_Ports.ToString(), AttributeTag.Calibration_Orientation.ToString(),
                 AttributeTag.Calibration_CommonConnectorType.ToString(), AttributeTag.Calibration_PortSpecification.ToString(),
                 AttributeTag.Calibration_CommonResourceName.ToString(), AttributeTag.Calibrate_ActionButton.ToString() };
+
+            IEnumerable<IViewModelAttribute> CreateCalsetGroup(AttributeTag filePathTag, string fileDialogTitle, AttributeTag actionButtonTag) =>
+                tierTwoSettingsPanelBuilder.CreateGroupWithAttributes(string.Empty, new[]
+                {
+                    tierTwoSettingsPanelBuilder.CreateFilePathViewModelAttribute(filePathTag.ToString(), attributeDictionary, fileDialogTitle, calsetFileFilter)
+                }.Concat(tierTwoSettingsPanelBuilder.CreateViewModelAttributesFromTags(new[] { actionButtonTag.ToString() }, attributeDictionary)));
+
             return tierTwoSettingsPanelBuilder.CreateGroupWithAttributes(string.Empty, tierTwoSettingsPanelBuilder.CreateViewModelAttributesFromTags(calibrationTags, attributeDictionary))
-                .Concat(tierTwoSettingsPanelBuilder.CreateGroupWithAttributes(string.Empty, new[]
-                {
-                    tierTwoSettingsPanelBuilder.CreateFilePathViewModelAttribute(AttributeTag.LoadCalset_FilePath.ToString(), attributeDictionary, Strings.CalibrationLabel, calsetFileFilter)
-                }.Concat(tierTwoSettingsPanelBuilder.CreateViewModelAttributesFromTags(new[] { AttributeTag.LoadCalset_ActionButton.ToString() }, attributeDictionary))))
-                .Concat(tierTwoSettingsPanelBuilder.CreateGroupWithAttributes(string.Empty, new[]
-                {
-                    tierTwoSettingsPanelBuilder.CreateFilePathViewModelAttribute(AttributeTag.SaveCalset_FilePath.ToString(), attributeDictionary, Strings.SaveFileAs, calsetFileFilter)
-                }.Concat(tierTwoSettingsPanelBuilder.CreateViewModelAttributesFromTags(new[] { AttributeTag.SaveCalset_ActionButton.ToString() }, attributeDictionary))))
+                .Concat(CreateCalsetGroup(AttributeTag.LoadCalset_FilePath, Strings.CalibrationLabel, AttributeTag.LoadCalset_ActionButton))
+                .Concat(CreateCalsetGroup(AttributeTag.SaveCalset_FilePath, Strings.SaveFileAs, AttributeTag.SaveCalset_ActionButton))
                 .ToList();
         }
 
