@@ -29,7 +29,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal
             { (long)WavesMagnitudeUnits.DBPower, "dBmA" },
             { (long)WavesMagnitudeUnits.UnsignedLinear, "W" },
             { (long)WavesMagnitudeUnits.Linear, "V" },
-            { (long)WavesMagnitudeUnits.Degrees, "A" }
+            { (long)WavesMagnitudeUnits.DBW, "A" }
         };
 
         private readonly RFmxEnumAttributeInfo _limitedConfigurationChangeAttributeInfo;

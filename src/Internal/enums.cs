@@ -84,6 +84,6 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal
         DBPower = 3,
         UnsignedLinear = 4,
         Linear = 5,
-        Degrees = 6,
+        DBW = 6,
     }
 }

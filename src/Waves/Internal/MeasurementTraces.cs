@@ -169,7 +169,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
                         { (long)WavesMagnitudeUnits.DBM, Units.dBm },
                         { (long)WavesMagnitudeUnits.DBmV, Units.dBmV },
                         { (long)WavesMagnitudeUnits.DBuV, Units.dBuV },
-                        { (long)WavesMagnitudeUnits.Degrees, Units.dBW },
+                        { (long)WavesMagnitudeUnits.DBW, Units.dBW },
                         { (long)WavesMagnitudeUnits.Linear, Units.Volts },
                         { (long)WavesMagnitudeUnits.UnsignedLinear, Units.Watts }
                     }),
