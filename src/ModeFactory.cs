@@ -13,13 +13,12 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna
     /// <summary>
     /// Vna mode factory
     /// </summary>
-    [ExportModeFactory("Vna", (RFmxInstrMXPersonalities)4096, "Vna", "Vna", "",
-    new[] { @"RFmx\VNA\C Runtime Support" }, new[] { "NationalInstruments.InstrumentFramework.Vna" }, Weight, false)]
+    [ExportModeFactory(Constants.ModeName, (RFmxInstrMXPersonalities)4096, Constants.ModeDisplayName, "Vna", PackageNameForVnaRuntime,
+    new[] { RegistryLocationForVnaCRuntime }, new[] { "NationalInstruments.InstrumentFramework.Vna" }, Weight, false)]
     public sealed class ModeFactory : IModeFactory
     {
         #region Constants
-        // Same text as the runtime support path passed to the export attribute above; keep the two
-        // in step.
+        // The runtime support path passed to the export attribute above.
         private const string RegistryLocationForVnaCRuntime = @"RFmx\VNA\C Runtime Support";
         private const string PackageNameForVnaRuntime = "";
         // Referenced by the export attribute, so it must stay a compile-time constant.
@@ -97,7 +96,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna
         public RFmxAttributeInfo SelectedPortAttributeInfo
         {
             // Built anew on every read, so callers never share one instance.
-            get { return new RFmxAttributeInfo(0, "VNASignal", AttributeTag.SelectedPort.ToString(), false); }
+            get { return new RFmxAttributeInfo(0, Constants.SignalSpecifier, AttributeTag.SelectedPort.ToString(), false); }
         }
 
         /// <summary>
@@ -106,7 +105,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna
         /// </summary>
         public RFmxAttributeInfo DeembeddingFilePathAttributeInfo
         {
-            get { return new RFmxAttributeInfo(0, "VNASignal", AttributeTag.DeembeddingFilePath.ToString(), false); }
+            get { return new RFmxAttributeInfo(0, Constants.SignalSpecifier, AttributeTag.DeembeddingFilePath.ToString(), false); }
         }
 
         /// <summary>
@@ -121,7 +120,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna
                 // handed to ModeOperations, so both must agree on these values.
                 return new RFmxEnumAttributeInfo(
                 13639691,
-                "VNASignal",
+                Constants.SignalSpecifier,
                 LimitedConfigurationChangeAttribute.LimitedConfigurationChangeAttributeTag,
                 new Dictionary<long, string>
                 {
@@ -283,7 +282,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna
         // ExportMeasurementFactory attribute, such as the Waves factory.
         private IEnumerable<System.Lazy<IMeasurementFactory, IMeasurementFactoryInformation>> GetSupportedMeasurementFactories()
         {
-            return MeasurementFactories.Where(factory => factory.Metadata.ModeName.Equals("Vna"));
+            return MeasurementFactories.Where(factory => factory.Metadata.ModeName.Equals(Constants.ModeName));
         }
 
         private static void ResetAttributesByTag(IDictionary<string, IDriverAttribute> modeAttributesByTag, IEnumerable<string> attributeTagsToReset)

@@ -1,12 +1,13 @@
 using System.Collections.Generic;
 using NationalInstruments.InstrumentFramework.RFmx.Mode;
+using NationalInstruments.InstrumentFramework.RFmx.Vna.Internal;
 using NationalInstruments.InstrumentFramework.RFmx.Vna.SParams.Internal;
 using NationalInstruments.InstrumentFramework.RFSigAn;
 
 namespace NationalInstruments.InstrumentFramework.RFmx.Vna.SParams
 {
     /// <summary>Represents the Name and MeasurementEnabledAttribute identifier methods for the RFmx Vna S-Parameters Measurement.</summary>
-    [ExportMeasurementFactory("S-Parameters", "Vna")]
+    [ExportMeasurementFactory("S-Parameters", Constants.ModeName)]
     public sealed class MeasurementFactory : IMeasurementFactory
     {
         /// <inheritdoc/>

@@ -1,4 +1,5 @@
 using NationalInstruments.InstrumentFramework.RFmx.Mode;
+using NationalInstruments.InstrumentFramework.RFmx.Vna.Internal;
 using NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal;
 using NationalInstruments.InstrumentFramework.RFSigAn;
 using System.Collections.Generic;
@@ -9,7 +10,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves
     /// The second argument is the mode name that the Vna mode factory filters on; changing it stops
     /// this measurement from being created.
     /// </summary>
-    [ExportMeasurementFactory("Waves", "Vna")]
+    [ExportMeasurementFactory("Waves", Constants.ModeName)]
     public sealed class MeasurementFactory : IMeasurementFactory
     {
         #region Public Methods

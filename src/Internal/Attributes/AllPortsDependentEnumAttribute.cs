@@ -14,7 +14,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal.Attributes
             var rfmxDriverOperations = (RFSigAn.IDriverOperations)driverOperations;
 
             // The "all" port selector applies the value to every port in one call.
-            var selectorStringBuilder = new PortNameSelectorStringBuilder(SelectorStringBuilder, "all");
+            var selectorStringBuilder = new PortNameSelectorStringBuilder(SelectorStringBuilder, Constants.AllPortsSpecifier);
             var selectorString = selectorStringBuilder.GetSelectorString(rfmxDriverOperations, SelectorStringUtility.ConfigureActions);
 #pragma warning disable CS8604 // Possible null reference argument.
             rfmxDriverOperations.SetStringAttribute(selectorString, Identifier, CurrentValue);

@@ -45,7 +45,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal.Attributes
             var rfmxDriverOperations = (RFSigAn.IDriverOperations)driverOperations;
             // Writing with the "all" selector keeps every port in step, which is what lets Query
             // read just one port.
-            var selectorStringBuilder = new PortNameSelectorStringBuilder(SelectorStringBuilder, "all");
+            var selectorStringBuilder = new PortNameSelectorStringBuilder(SelectorStringBuilder, Constants.AllPortsSpecifier);
             var selectorString = selectorStringBuilder.GetSelectorString(rfmxDriverOperations, SelectorStringUtility.ConfigureActions);
             rfmxDriverOperations.SetStringAttribute(selectorString, Identifier, CurrentValue);
         }

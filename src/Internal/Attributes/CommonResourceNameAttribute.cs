@@ -18,13 +18,13 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal.Attributes
         /// </summary>
         private static readonly Dictionary<String, int> _selectorStringForPort1 = new Dictionary<string, int>()
         {
-            {"VNASignal", 0},
+            {Constants.SignalSpecifier, 0},
             {"VNAport", 1}
         };
 
         private static readonly Dictionary<String, int> _selectorStringForPort2 = new Dictionary<string, int>()
         {
-            {"VNASignal", 0},
+            {Constants.SignalSpecifier, 0},
             {"VNAport", 2}
         };
 
@@ -34,7 +34,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal.Attributes
         /// </summary>
         private static readonly Dictionary<String, int> _selectorStringForAllPorts = new Dictionary<string, int>()
         {
-            {"VNASignal", 0},
+            {Constants.SignalSpecifier, 0},
             {"VnaAllPorts", 0}
         };
 

@@ -76,7 +76,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal.Attributes
         {
             return new DefaultSelectorStringBuilder(new Dictionary<string, int>
             {
-                { "VNASignal", 0 },
+                { Constants.SignalSpecifier, 0 },
                 { measurementSpecifier, index }
             });
         }

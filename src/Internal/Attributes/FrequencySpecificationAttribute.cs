@@ -29,7 +29,7 @@ internal sealed class FrequencySpecificationAttribute : RFSigAn.EnumAttribute<lo
     /// The frequency specification is a single VNASignal-level setting shared across ports, so only
     /// the VNASignal key is used.
     /// </summary>
-    private static readonly IDictionary<string, int> _selectorString = new Dictionary<string, int> { { "VNASignal", 0 } };
+    private static readonly IDictionary<string, int> _selectorString = new Dictionary<string, int> { { Constants.SignalSpecifier, 0 } };
 
     private static readonly IDictionary<long, string> _supportedEnumValuePairs = new Dictionary<long, string>
     {

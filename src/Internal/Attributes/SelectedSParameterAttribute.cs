@@ -21,7 +21,7 @@ internal sealed class SelectedSParameterAttribute : ConcisePortAttribute<SParame
         int sourcePortAttributeId) : base(
             $"S-Parameter {index}", 
             index, 
-            "SParamssparam",
+            Constants.SParamsMeasurementSParamSpecifier,
             AttributeTag.SParams_SelectedSParam.ToString(),
             grouping,
             stateChecker,

@@ -21,7 +21,7 @@ internal sealed class SelectedWaveAttribute : ConcisePortAttribute<Wave>
         int sourcePortAttributeId) : base(
             $"Wave {index}",
             index,
-            "Waveswave",
+            Constants.WavesMeasurementWaveSpecifier,
             AttributeTag.Waves_SelectedWave.ToString(),
             grouping,
             stateChecker,

@@ -30,15 +30,15 @@ internal sealed class SweepPortSpecificationAttribute : RFSigAn.EnumAttribute<lo
 
     private static readonly Dictionary<string, int> _selectorStringDictionary = new Dictionary<string, int>
     {
-        { "VNASignal", 0 },
-        { "VNAsegment", 0 },
+        { Constants.SignalSpecifier, 0 },
+        { Constants.SegmentSpecifier, 0 },
     };
 
     private static readonly DefaultSelectorStringBuilder _defaultStringBuilder = new DefaultSelectorStringBuilder(_selectorStringDictionary);
     /// <summary>
     /// The "all" port name addresses every port at once when writing.
     /// </summary>
-    private static readonly PortNameSelectorStringBuilder _allPortsStringBuilder = new PortNameSelectorStringBuilder(_defaultStringBuilder, "all");
+    private static readonly PortNameSelectorStringBuilder _allPortsStringBuilder = new PortNameSelectorStringBuilder(_defaultStringBuilder, Constants.AllPortsSpecifier);
 
     public SweepPortSpecificationAttribute()
         : base(

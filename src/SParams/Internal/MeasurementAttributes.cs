@@ -14,11 +14,11 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.SParams.Internal
     {
         private const string MeasurementFolder = "S-Parameters";
 
-        private const string VnaSignalInstanceTag = "VNASignal";
+        private const string VnaSignalInstanceTag = Constants.SignalSpecifier;
         /// <summary>
         /// Instance key for the per-S-parameter dimension; its value is the S-parameter index.
         /// </summary>
-        private const string SParamInstanceTag = "SParamssparam";
+        private const string SParamInstanceTag = Constants.SParamsMeasurementSParamSpecifier;
         private const int DefaultInstanceID = 0;
 
         private const int ReceiverPortAttributeId = 13635587;

@@ -15,8 +15,8 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.SParams.Internal
     {
         private const string SParamsMeasurementFolder = "S-Parameter";
 
-        private const string VnaSignalInstanceTag = "VNASignal";
-        private const string SParamInstanceTag = "SParamssparam";
+        private const string VnaSignalInstanceTag = Constants.SignalSpecifier;
+        private const string SParamInstanceTag = Constants.SParamsMeasurementSParamSpecifier;
         private const int DefaultInstanceID = 0;
         /// <summary>
         /// Placeholder port value meaning no port has been chosen yet; the port state checker

@@ -72,7 +72,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.SParams.Internal
                 AttributeAccess.ReadWrite,
                 UpdateBehavior.Results,
                 13635586,
-                new Dictionary<string, int>() { { "VNASignal", 0 } },
+                new Dictionary<string, int>() { { Constants.SignalSpecifier, 0 } },
                 true,
                 false,
                 "Number of S-Parameters",
@@ -95,7 +95,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.SParams.Internal
                 AttributeAccess.ReadWrite,
                 UpdateBehavior.SettingsSupported,
                 0,
-                new Dictionary<string, int>() { { "VNASignal", 0 }, {"VNAResult", 0}},
+                new Dictionary<string, int>() { { Constants.SignalSpecifier, 0 }, {Constants.ResultsSpecifier, 0}},
                 false,
                 false,
                 "S-Params Index",
@@ -203,7 +203,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.SParams.Internal
         {
             // Appends an "SParamssparam" entry holding this index to the parent index attribute's
             // selector, so each plot fetches its own S-parameter.
-            var selectorString = AttributeUtility.AppendSelectorString(parentIndexAttribute, "SParamssparam", index);
+            var selectorString = AttributeUtility.AppendSelectorString(parentIndexAttribute, Constants.SParamsMeasurementSParamSpecifier, index);
             return AttributeFactory.CreatePointWaveformAttribute(AttributeAccess.ReadOnly, UpdateBehavior.Results,
                 0,
                 selectorString,
@@ -226,7 +226,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.SParams.Internal
             Format formatDeterminingTraceVisibility,
             AttributeFactory.FetchComplexTraceArrayDelegate fetchComplexTraceArrayDelegate)
         {
-            IDictionary<string, int> selectorString = AttributeUtility.AppendSelectorString(parentIndexAttribute, "SParamssparam", index);
+            IDictionary<string, int> selectorString = AttributeUtility.AppendSelectorString(parentIndexAttribute, Constants.SParamsMeasurementSParamSpecifier, index);
             return AttributeFactory.CreateComplexSingleArrayAttribute(AttributeAccess.ReadOnly, UpdateBehavior.Results,
                 0,
                 selectorString,
@@ -252,7 +252,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.SParams.Internal
             // attribute keeps its "VNAResult" entry. Only the format check sees the reduced
             // selector.
             var result = new Dictionary<string, int>(selectorString);
-            result.Remove("VNAResult");
+            result.Remove(Constants.ResultsSpecifier);
             return result;
         }
 

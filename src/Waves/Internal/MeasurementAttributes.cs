@@ -27,12 +27,12 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
                 13639684,
                 new Dictionary<string, int>
                 {
-                    { "VNASignal", 0 }
+                    { Constants.SignalSpecifier, 0 }
                 },
                  new Dictionary<string, int>
                 {
-                    { "VNASignal", 0 },
-                    { "Waveswave", 0 }
+                    { Constants.SignalSpecifier, 0 },
+                    { Constants.WavesMeasurementWaveSpecifier, 0 }
                 },
                 true,
                 false,
@@ -49,7 +49,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
                13639687,
                new Dictionary<string, int>
                {
-                   { "VNASignal", 0 }
+                   { Constants.SignalSpecifier, 0 }
                },
                isDataCaptureConfigurationSignal: true,
                isDataCaptureConfigurationRecommended: false,
@@ -78,7 +78,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
                13639688,
                new Dictionary<string, int>
                {
-                   { "VNASignal", 0 }
+                   { Constants.SignalSpecifier, 0 }
                },
                isDataCaptureConfigurationSignal: true,
                isDataCaptureConfigurationRecommended: false,

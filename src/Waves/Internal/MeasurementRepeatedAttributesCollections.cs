@@ -24,7 +24,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
                     13639682,
                     new Dictionary<string, int>
                     {
-                        { "VNASignal", 0 }
+                        { Constants.SignalSpecifier, 0 }
                     },
                     isDataCaptureConfigurationSignal: true,
                     isDataCaptureConfigurationRecommended: false,
@@ -42,7 +42,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
                     0,
                     new Dictionary<string, int>
                     {
-                        { "VNASignal", 0 }
+                        { Constants.SignalSpecifier, 0 }
                     },
                     false,
                     false,
@@ -99,8 +99,8 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
                 wavesReceiver,
                 new Dictionary<string, int>
                 {
-                    { "VNASignal", 0 },
-                    { "Waveswave", index }
+                    { Constants.SignalSpecifier, 0 },
+                    { Constants.WavesMeasurementWaveSpecifier, index }
                 },
                 true,
                 false,
@@ -120,8 +120,8 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
                 wavesReceiverPort,
                 new Dictionary<string, int>
                 {
-                    { "VNASignal", 0 },
-                    { "Waveswave", index }
+                    { Constants.SignalSpecifier, 0 },
+                    { Constants.WavesMeasurementWaveSpecifier, index }
                 },
                 AttributeTag.Waves_ReceiverPort.ToString(),
                 "Receiver Port",
@@ -135,8 +135,8 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
                 wavesSourcePort,
                 new Dictionary<string, int>
                {
-                   { "VNASignal", 0 },
-                   { "Waveswave", index }
+                   { Constants.SignalSpecifier, 0 },
+                   { Constants.WavesMeasurementWaveSpecifier, index }
                },
                 AttributeTag.Waves_SourcePort.ToString(),
                 "Source Port",
@@ -161,8 +161,8 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
                 wavesFormat,
                 new Dictionary<string, int>
                 {
-                    { "VNASignal", 0 },
-                    { "Waveswave", index }
+                    { Constants.SignalSpecifier, 0 },
+                    { Constants.WavesMeasurementWaveSpecifier, index }
                 },
                 true,
                 false,

@@ -95,7 +95,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
         {
             var isInAutomaticMode = new Dictionary<string, int>()
             {
-                { "VNASignal", 0 }
+                { Constants.SignalSpecifier, 0 }
             };
 
             return AttributeFactory.CreateIntegerCoercibleAttribute(
@@ -123,8 +123,8 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
         {
             var inAutomaticModeAndResultsEnabled = new Dictionary<string, int>()
             {
-                { "VNASignal", 0 },
-                { "VNAResult", 0 }
+                { Constants.SignalSpecifier, 0 },
+                { Constants.ResultsSpecifier, 0 }
             };
 
             var automaticModeIndexMap = new Dictionary<long, string>()
@@ -258,7 +258,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
         {
             // Each wave's trace attribute gets its own selector, built by appending "Waveswave"
             // with this index to the parent index attribute's selector.
-            var selectorString = AttributeUtility.AppendSelectorString(parentIndexAttribute, "Waveswave", index);
+            var selectorString = AttributeUtility.AppendSelectorString(parentIndexAttribute, Constants.WavesMeasurementWaveSpecifier, index);
 
             return AttributeFactory.CreatePointWaveformAttribute(
             AttributeAccess.ReadOnly,
@@ -277,7 +277,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
 
         private static IDriverAttribute CreateComplexSingleArrayTraceAttribute(IDriverAttribute parentIndexAttribute, int index, string label, string traceTag, Format formatDeterminingTraceVisibility, AttributeFactory.FetchComplexTraceArrayDelegate fetchComplexTraceArrayDelegate)
         {
-            var selectorString = AttributeUtility.AppendSelectorString(parentIndexAttribute, "Waveswave", index);
+            var selectorString = AttributeUtility.AppendSelectorString(parentIndexAttribute, Constants.WavesMeasurementWaveSpecifier, index);
 
             return AttributeFactory.CreateComplexSingleArrayAttribute(
                 AttributeAccess.ReadOnly,
@@ -303,7 +303,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
         private static Dictionary<string, int> RemoveResultSpecifier(IDictionary<string, int> selectorString)
         {
             var formatAttributeSelectorString = new Dictionary<string, int>(selectorString);
-            formatAttributeSelectorString.Remove("VNAResult");
+            formatAttributeSelectorString.Remove(Constants.ResultsSpecifier);
             return formatAttributeSelectorString;
         }
 
