@@ -40,7 +40,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna
 
         // Built lazily on first read and then kept; factories imported after that first read are
         // not reflected.
-        private System.Collections.Generic.Dictionary<string, int> _measurementEnabledAttributeIdentifiersByName = null;
+        private Dictionary<string, int> _measurementEnabledAttributeIdentifiersByName = null;
         #endregion
 
         #region Public Properties
@@ -216,7 +216,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna
         /// <param name="attributeResetReason">Reason for resetting the attribute.</param>
         public void ResetUIOnlyAttributes(IDictionary<string, IDriverAttribute> modeAttributesByTag, AttributeResetReason attributeResetReason)
         {
-            ((modeAttributesByTag[AttributeTag.Sweep_PortSpecification.ToString()] as Internal.Attributes.SweepPortSpecificationAttribute)).ResetToDefault(attributeResetReason);
+            (modeAttributesByTag[AttributeTag.Sweep_PortSpecification.ToString()] as Internal.Attributes.SweepPortSpecificationAttribute).ResetToDefault(attributeResetReason);
 
             // The sweep port specification is reset for every reason; only the remaining tags
             // depend on whether the reset comes from debug control.

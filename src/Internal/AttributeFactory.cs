@@ -128,11 +128,9 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal
             IStateChecker stateChecker,
             bool value)
         {
-            var selector = new DefaultSelectorStringBuilder(selectorString);
-            var selectorSourceReceiver  = new DefaultSelectorStringBuilder(selectorStringForSourceAndReceiverPorts);
             return new Attributes.MeasurementEnabledAttribute(
                 controllerModeAccess, updateBehavior, identifier, sourcePortAttributeId, receiverPortAttributeId, 
-                selector, selectorSourceReceiver, configureToRFmx, resultOnlyUsage,
+                new DefaultSelectorStringBuilder(selectorString), new DefaultSelectorStringBuilder(selectorStringForSourceAndReceiverPorts), configureToRFmx, resultOnlyUsage,
                 label, tag, grouping, stateChecker, value);
         }
     }

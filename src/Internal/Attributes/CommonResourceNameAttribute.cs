@@ -77,9 +77,8 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal.Attributes
             // this setting only for Coupled.
             if (_calibrationPortSpecificationAttribute.CurrentValue == CalibrationPortSpecificationAttribute.Coupled)
             {
-                string attributeValue = CurrentValue;
                 driverOperations.SetStringAttribute(selectorString, ResourceNameIdentifier,
-                    attributeValue);
+                    CurrentValue);
             }
         }
 

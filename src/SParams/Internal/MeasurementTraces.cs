@@ -133,13 +133,12 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.SParams.Internal
 
         private IPlotSpecificationGroup CreatePhaseInstance(IRepeatedAttributesCollection parent, int index)
         {
-            var units = Units.Radians;
             IList<IDriverAttribute> plotAttributes = new List<IDriverAttribute>() { CreatePointWaveformTraceAttribute(
                 parent.IndexAttribute,
                 index,
                 Strings.Phase,
                 AttributeTag.SParams_Trace_PhaseTrace.ToString(),
-                new DefaultMetricUnitsChecker(units),
+                new DefaultMetricUnitsChecker(Units.Radians),
                 Format.Phase,
                 StaticModeOperations.FetchSParamsPhaseTrace) };
             return PlotSpecificationGroupFactory.CreatePlotSpecificationGroup(plotAttributes, new List<IRepeatedAttributesCollection>(), CreatePlotLabelStrategy(index));

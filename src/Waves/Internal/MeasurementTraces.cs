@@ -35,7 +35,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
             var wavesMagnitudeTracePlotManager = CreatePlotManager(CreateMagnitudeInstance);
 
             // Create traces
-            var wavesTraces = new List<ITrace>
+            return new List<ITrace>
             {
                 TraceFactory.CreateVnaMagnitudeTrace(
                     GetAttributesDeterminingTraceAvailability(modeAttributes),
@@ -69,8 +69,6 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
                     frequencyAttribute,
                     CreatePlotManager(CreatePolarChartInstance))
             };
-
-            return wavesTraces;
         }
 
         /// <summary>
@@ -93,16 +91,14 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
         /// </summary>
         private IDriverAttribute CreateRepeatedCollectionCountAttribute()
         {
-            var isInAutomaticMode = new Dictionary<string, int>()
-            {
-                { Constants.SignalSpecifier, 0 }
-            };
-
             return AttributeFactory.CreateIntegerCoercibleAttribute(
                 AttributeAccess.ReadWrite,
                 UpdateBehavior.ResetBeforeMeasurement,
                 13639682,
-                isInAutomaticMode,
+                new Dictionary<string, int>()
+                {
+                    { Constants.SignalSpecifier, 0 }
+                },
                 true,
                 false,
                 "Number of Waves",
@@ -121,29 +117,25 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
         /// </summary>
         private IDriverAttribute CreateRepeatedCollectionIndexAttribute()
         {
-            var inAutomaticModeAndResultsEnabled = new Dictionary<string, int>()
-            {
-                { Constants.SignalSpecifier, 0 },
-                { Constants.ResultsSpecifier, 0 }
-            };
-
-            var automaticModeIndexMap = new Dictionary<long, string>()
-            {
-                { (long)0, "0" }
-            };
-
             return AttributeFactory.CreateEnumAttribute<long>(
                 AttributeAccess.ReadWrite,
                 UpdateBehavior.Normal,
                 0,
-                inAutomaticModeAndResultsEnabled,
+                new Dictionary<string, int>()
+                {
+                    { Constants.SignalSpecifier, 0 },
+                    { Constants.ResultsSpecifier, 0 }
+                },
                 false,
                 false,
                 "Waves Index",
                 AttributeTag.Waves_Trace_WavesIndex.ToString(),
                 WavesFolder,
                 new DefaultStateChecker(),
-                automaticModeIndexMap,
+                new Dictionary<long, string>()
+                {
+                    { 0, "0" }
+                },
                 0,
                 true,
                 false);
