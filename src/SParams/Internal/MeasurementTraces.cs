@@ -287,10 +287,10 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.SParams.Internal
             // The index must fall within RepeatedAttributeGroupsList, because ElementAt throws
             // once it runs past the end. Plot groups and configuration groups are matched by
             // position, so both collections must keep the same order and count.
-            var attributedGroup = _sparamsConfigurationCollection.RepeatedAttributeGroupsList.ElementAt(index);
-            var receivedPort = (IEnumAttribute<Port>)AttributeUtility.GetAttributeFromTag(attributedGroup.Attributes, AttributeTag.SParams_ReceiverPort.ToString());
-            var sourcePort = (IEnumAttribute<Port>)AttributeUtility.GetAttributeFromTag(attributedGroup.Attributes, AttributeTag.SParams_SourcePort.ToString());
-            return new SParameterPlotLabelStrategy(receivedPort, sourcePort);
+            var attributeGroup = _sparamsConfigurationCollection.RepeatedAttributeGroupsList.ElementAt(index);
+            var receiverPort = (IEnumAttribute<Port>)AttributeUtility.GetAttributeFromTag(attributeGroup.Attributes, AttributeTag.SParams_ReceiverPort.ToString());
+            var sourcePort = (IEnumAttribute<Port>)AttributeUtility.GetAttributeFromTag(attributeGroup.Attributes, AttributeTag.SParams_SourcePort.ToString());
+            return new SParameterPlotLabelStrategy(receiverPort, sourcePort);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.SParams.Internal
         /// These settings appear once, not per S-parameter, so they are built from the plain
         /// attribute dictionary rather than from the collection.
         /// </summary>
-        private static readonly AttributeTag[][] _nonRepeatedtier1AttributeTags = new[]
+        private static readonly AttributeTag[][] _nonRepeatedTier1AttributeTags = new[]
         {
             new[]
             {
@@ -52,7 +52,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.SParams.Internal
             output.AddRange(tierOneSettingsPanelBuilder.CreateViewModelAttributesFromCollection(AttributeTag.SParams_Index.ToString(), attributeCollectionDictionary,
                 _repeatedTier1AttributeTags.Select(x => x.Select(y => y.ToString())), true));
 
-            output.AddRange(tierOneSettingsPanelBuilder.CreateViewModelAttributesFromTags(_nonRepeatedtier1AttributeTags.Select(row => row.Select(column => column.ToString())), attributeDictionary));
+            output.AddRange(tierOneSettingsPanelBuilder.CreateViewModelAttributesFromTags(_nonRepeatedTier1AttributeTags.Select(row => row.Select(column => column.ToString())), attributeDictionary));
             return output;
         }
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using NationalInstruments.InstrumentFramework.RFSigAn;
 using NationalInstruments.InstrumentFramework.RFmx.RFSigAn;
-using AF = NationalInstruments.InstrumentFramework.RFmx.Vna.Internal.AttributeFactory;
 using RfsaAF = NationalInstruments.InstrumentFramework.RFmx.RFSigAn.AttributeFactory;
 using NationalInstruments.InstrumentFramework;
 using NationalInstruments.InstrumentFramework.RFmx.Vna.Internal;
@@ -15,9 +14,9 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
 
         public static IEnumerable<IRepeatedAttributesCollection> CreateRepeatedAttributesCollections(AttributeCreationInfo attributeCreationInfo)
         {
-            var CollectionList = new List<IRepeatedAttributesCollection>();
+            var collectionsList = new List<IRepeatedAttributesCollection>();
             
-            CollectionList.Add(RepeatedAttributesCollectionFactory.CreateRepeatedAttributesCollection(
+            collectionsList.Add(RepeatedAttributesCollectionFactory.CreateRepeatedAttributesCollection(
                 RfsaAF.CreateIntegerCoercibleAttribute(
                     AttributeAccess.MeasurementReadWrite,
                     UpdateBehavior.ReconfigurableWhileMeasurementEnabled,
@@ -57,7 +56,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
                 CreateWavesInstance,
                 attributeCreationInfo));
 
-            return CollectionList;
+            return collectionsList;
         }
 
         public static IRepeatedAttributeGroup CreateWavesInstance(IRepeatedAttributesCollection parent, int index)
@@ -68,14 +67,14 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
             IEnumerable<IRepeatedAttributesCollection> subCollections = new List<IRepeatedAttributesCollection>();
             // These three tags identify a wave within the group. They name the selected wave and
             // its two ports, not the receiver or format.
-            IEnumerable<string> attributeIds = new List<string>
+            IEnumerable<string> numberedAttributeNames = new List<string>
             {
                     AttributeTag.Waves_SelectedWave.ToString(),
                     AttributeTag.Waves_SourcePort.ToString(),
                     AttributeTag.Waves_ReceiverPort.ToString()
             };
 
-            return RepeatedAttributeGroupFactory.CreateRepeatedAttributeGroup(attributes, subCollections, attributeIds);
+            return RepeatedAttributeGroupFactory.CreateRepeatedAttributeGroup(attributes, subCollections, numberedAttributeNames);
         }
 
         private static IEnumerable<IDriverAttribute> CreateWavesAttributes(int index, AttributeCreationInfo attributeCreationInfo)
@@ -89,11 +88,11 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
 
             // One instance is shared by the receiver and both port attributes. The selected wave
             // attribute gets its own instance created with true instead of false.
-            IStateChecker waveMeasurementEnabledTwoDefaultPortsEnabled = new TwoDefaultAvailablePortsBasedVisibilityStateChecker(AttributeTag.Waves_ReceiverPort.ToString(), false);
-            var CollectionList = new List<IDriverAttribute>();
+            IStateChecker visibilityStateChecker = new TwoDefaultAvailablePortsBasedVisibilityStateChecker(AttributeTag.Waves_ReceiverPort.ToString(), false);
+            var attributes = new List<IDriverAttribute>();
 
             // Receiver signal enum
-            CollectionList.Add(RfsaAF.CreateEnumAttribute(
+            attributes.Add(RfsaAF.CreateEnumAttribute(
                 AttributeAccess.MeasurementReadWrite,
                 UpdateBehavior.ReconfigurableWhileMeasurementEnabled,
                 wavesReceiver,
@@ -107,7 +106,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
                 "Receiver",
                 AttributeTag.Waves_Receiver.ToString(),
                 WavesMeasurementFolder,
-                waveMeasurementEnabledTwoDefaultPortsEnabled,
+                visibilityStateChecker,
                 new Dictionary<long, string>
                     {  { 0L, "Test" },
                        { 1L, "Reference" } },
@@ -116,7 +115,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
                 isReadOnly: false));
 
             // Receiver Port Attribute
-            CollectionList.Add(RfsaAF.CreateSelectedPortAttribute(    
+            attributes.Add(RfsaAF.CreateSelectedPortAttribute(    
                 wavesReceiverPort,
                 new Dictionary<string, int>
                 {
@@ -126,12 +125,12 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
                 AttributeTag.Waves_ReceiverPort.ToString(),
                 "Receiver Port",
                 "Receiver Pin",
-                new CompositeStateChecker(SelectedPortAttribute.CreateNonDefaultPortValueStateChecker(AttributeTag.Waves_ReceiverPort.ToString()), waveMeasurementEnabledTwoDefaultPortsEnabled, new ConfigureSelectedPortIfDummyDefaultStateChecker("NoPortSelected")),
+                new CompositeStateChecker(SelectedPortAttribute.CreateNonDefaultPortValueStateChecker(AttributeTag.Waves_ReceiverPort.ToString()), visibilityStateChecker, new ConfigureSelectedPortIfDummyDefaultStateChecker("NoPortSelected")),
                 attributeCreationInfo.PinMapService,
                 false));
 
             // Source Port Attribute
-            CollectionList.Add(RfsaAF.CreateSelectedPortAttribute(
+            attributes.Add(RfsaAF.CreateSelectedPortAttribute(
                 wavesSourcePort,
                 new Dictionary<string, int>
                {
@@ -141,12 +140,12 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
                 AttributeTag.Waves_SourcePort.ToString(),
                 "Source Port",
                 "Source Pin",
-                new CompositeStateChecker(SelectedPortAttribute.CreateNonDefaultPortValueStateChecker(AttributeTag.Waves_SourcePort.ToString()), waveMeasurementEnabledTwoDefaultPortsEnabled, new ConfigureSelectedPortIfDummyDefaultStateChecker("NoPortSelected")),
+                new CompositeStateChecker(SelectedPortAttribute.CreateNonDefaultPortValueStateChecker(AttributeTag.Waves_SourcePort.ToString()), visibilityStateChecker, new ConfigureSelectedPortIfDummyDefaultStateChecker("NoPortSelected")),
                 attributeCreationInfo.PinMapService,
                 false));
 
             // Selected Wave Attribute
-            CollectionList.Add(new SelectedWaveAttribute(
+            attributes.Add(new SelectedWaveAttribute(
                 index,
                 WavesMeasurementFolder,
                 new TwoDefaultAvailablePortsBasedVisibilityStateChecker(AttributeTag.Waves_ReceiverPort.ToString(), true),
@@ -155,7 +154,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
                 wavesSourcePort));
 
             // Format Attribute            
-            CollectionList.Add(RfsaAF.CreateEnumAttribute(
+            attributes.Add(RfsaAF.CreateEnumAttribute(
                 AttributeAccess.MeasurementReadWrite,
                 UpdateBehavior.ReconfigurableWhileMeasurementEnabled,
                 wavesFormat,
@@ -180,7 +179,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
                 true,
                 false));
 
-            return CollectionList;
+            return attributes;
         }
     }
 }

@@ -143,12 +143,12 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
 
         private IPlotSpecificationGroup CreateMagnitudeInstance(IRepeatedAttributesCollection parent, int index)
         {
-            var tracesAttributes = new List<IDriverAttribute>();
+            var traceAttributes = new List<IDriverAttribute>();
 
             // The magnitude units follow the Waves_MagnitudeUnits setting through the mapping
             // below. The delegate-based label in CreateMeasurementTraces reads the y-axis units
             // from the fetched waveform, so the displayed label depends on that waveform.
-            tracesAttributes.Add(CreatePointWaveformTraceAttribute(
+            traceAttributes.Add(CreatePointWaveformTraceAttribute(
                 parent.IndexAttribute,
                 index,
                 Strings.Magnitude,
@@ -168,7 +168,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Waves.Internal
                 Format.Magnitude,
                 StaticModeOperations.FetchWavesMagnitudeTrace));
 
-            return PlotSpecificationGroupFactory.CreatePlotSpecificationGroup(tracesAttributes, new List<IRepeatedAttributesCollection>(), CreatePlotLabelStrategy(index));
+            return PlotSpecificationGroupFactory.CreatePlotSpecificationGroup(traceAttributes, new List<IRepeatedAttributesCollection>(), CreatePlotLabelStrategy(index));
         }
 
         private IPlotSpecificationGroup CreatePhaseInstance(IRepeatedAttributesCollection parent, int index)
