@@ -15,7 +15,7 @@ namespace Vna.Tests
         private const string Wave1 = "VNASignal::0/Waveswave::1";
 
         [Fact]
-        public void J9_SParameterEntriesAreWrittenAsPortsAndReadBack()
+        public void SParameterEntriesAreWrittenAsPortsAndReadBack()
         {
             var host = Hosts.Run("SParams_MeasurementEnabled=true", "SParams_NumberOfSParameters=3", "SParams_SelectedSParam[2]=S22",
                 "SParams_Format[1]=Phase", "SParams_MagnitudeUnits=Linear", "SParams_PhaseTraceType=Unwrapped");
@@ -88,7 +88,7 @@ namespace Vna.Tests
         }
 
         [Fact]
-        public void J10_SParameterTracesFetchEachEntryFromTheSession()
+        public void SParameterTracesFetchEachEntryFromTheSession()
         {
             var host = Hosts.Run("NumberOfPoints=3", "SParams_NumberOfSParameters=2");
 
@@ -136,7 +136,7 @@ namespace Vna.Tests
         }
 
         [Fact]
-        public void J11_WaveEntriesAreWrittenAsReceiverAndPortsAndReadBack()
+        public void WaveEntriesAreWrittenAsReceiverAndPortsAndReadBack()
         {
             var host = Hosts.Run("Waves_MeasurementEnabled=true", "Waves_NumberOfWaves=3", "Waves_SelectedWave[2]=a2_1");
 
@@ -149,7 +149,7 @@ namespace Vna.Tests
         }
 
         [Fact]
-        public void J12_WaveTracesFollowThePowerLevelAndTheirUnits()
+        public void WaveTracesFollowThePowerLevelAndTheirUnits()
         {
             var host = Hosts.Run("NumberOfPoints=3", "Waves_MeasurementEnabled=true", "Waves_NumberOfWaves=2", "Waves_SelectedWave[1]=a1_1",
                 "SParams_MeasurementEnabled=false");

@@ -11,7 +11,7 @@ namespace Vna.Tests
     public class ModeTests
     {
         [Fact]
-        public void J1_MefFindsModeVnaWithItsMeasurements()
+        public void MefFindsModeVnaWithItsMeasurements()
         {
             var modeFactory = VnaHost.LoadModeFactory();
 
@@ -26,7 +26,7 @@ namespace Vna.Tests
         }
 
         [Fact]
-        public void J2_ModeSettingsReachTheDriverAndReadBack()
+        public void ModeSettingsReachTheDriverAndReadBack()
         {
             var host = Hosts.Run("If_Bandwidth=10000", "Sweep_PortSpecification=Uncoupled", "Sweep_PowerLevelAndTestReceiverAttnPortName=port2", "Sweep_PowerLevel=-3");
 
@@ -60,7 +60,7 @@ namespace Vna.Tests
         }
 
         [Fact]
-        public void J3_StartStopPointsWriteALinearFrequencyList()
+        public void StartStopPointsWriteALinearFrequencyList()
         {
             var host = Hosts.Run("StartFrequency=1e9", "StopFrequency=2e9", "NumberOfPoints=3");
 
@@ -100,7 +100,7 @@ namespace Vna.Tests
         }
 
         [Fact]
-        public void J4_CouplingCopiesTheFirstPortsPowersToAllPorts()
+        public void CouplingCopiesTheFirstPortsPowersToAllPorts()
         {
             var host = Hosts.Run("Sweep_PowerLevel=-5", "Sweep_TestReceiverAttn=3", "Sweep_PortSpecification=Coupled");
 
@@ -130,7 +130,7 @@ namespace Vna.Tests
         }
 
         [Fact]
-        public void J5_CalibrateRunsTheCalibrationAndSwitchesCorrectionOn()
+        public void CalibrateRunsTheCalibrationAndSwitchesCorrectionOn()
         {
             var host = Hosts.Run("Calibrate_ActionButton=press");
 
@@ -140,7 +140,7 @@ namespace Vna.Tests
         }
 
         [Fact]
-        public void J6_J7_SavedCalsetLoadsBackAndSwitchesCorrectionOn()
+        public void SavedCalsetLoadsBackAndSwitchesCorrectionOn()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".cst");
             var saving = Hosts.Run("Calibrate=true", $"SaveCalset_FilePath={path}", "SaveCalset_ActionButton=press");
@@ -170,7 +170,7 @@ namespace Vna.Tests
         }
 
         [Fact]
-        public void J8_ResourceNameGoesToAllPortsOnlyWhileCoupledAndReadsBackFromPort1()
+        public void ResourceNameGoesToAllPortsOnlyWhileCoupledAndReadsBackFromPort1()
         {
             var coupled = Hosts.Run("Calibration_CommonResourceName=VCAL1");
             var uncoupled = Hosts.Run("Calibration_PortSpecification=Uncoupled", "Calibration_CommonResourceName=VCAL1");
@@ -186,7 +186,7 @@ namespace Vna.Tests
         }
 
         [Fact]
-        public void J14_HostQueriesAnswerFromTheModesAttributes()
+        public void HostQueriesAnswerFromTheModesAttributes()
         {
             var host = new VnaHost(Hosts.TwoPorts);
             var modeFactory = host.ModeFactory;

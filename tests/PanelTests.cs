@@ -14,7 +14,7 @@ namespace Vna.Tests
             host.ModeFactory.CreateSettingsPanel().CreateTier1ViewModelAttributes(_builder, host.ModeAttributesByTag, new Dictionary<string, IRepeatedAttributesCollection>()).ToList();
 
         [Fact]
-        public void J13_PanelsListTheirAttributesWithCurrentValues()
+        public void PanelsListTheirAttributesWithCurrentValues()
         {
             var host = Hosts.Run("StartFrequency=1.5e9", "SParams_NumberOfSParameters=2");
 
