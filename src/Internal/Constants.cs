@@ -27,7 +27,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal
         /// <summary>
         /// Identifiers of the list items that group settings, matched by exact string.
         /// </summary>
-        public const string SweepTierTwoListItemUniqueIndentifier = "Sweep";
+        public const string SweepTierTwoListItemUniqueIdentifier = "Sweep";
         public const string AveragingTierTwoListItemUniqueIdentifier = "Averaging";
         public const string CorrectionTierTwoListItemUniqueIdentifier = "Correction";
         public const string CalibrationTierTwoListItemUniqueIdentifier = "Calibration";

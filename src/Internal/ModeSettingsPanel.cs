@@ -39,7 +39,7 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal
         {
             return new[]
             {
-                CreateListItem(tierTwoSettingsPanelBuilder, attributeDictionary, Strings.SweepLabel, Constants.SweepTierTwoListItemUniqueIndentifier,
+                CreateListItem(tierTwoSettingsPanelBuilder, attributeDictionary, Strings.SweepLabel, Constants.SweepTierTwoListItemUniqueIdentifier,
                     (string.Empty, new[] { AttributeTag.FrequencySpecification.ToString(), AttributeTag.StartFrequency.ToString(), AttributeTag.StopFrequency.ToString(),
                         AttributeTag.NumberOfPoints.ToString(), AttributeTag.FrequencyList.ToString(), AttributeTag.If_Bandwidth.ToString(), AttributeTag.SourcePowerMode.ToString(),
                         AttributeTag.Sweep_PortSpecification.ToString(), AttributeTag.Sweep_CommonPowerLevel.ToString(), AttributeTag.Sweep_CommonTestReceiverAttn.ToString(),

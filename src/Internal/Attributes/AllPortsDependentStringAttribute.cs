@@ -10,7 +10,6 @@ namespace NationalInstruments.InstrumentFramework.RFmx.Vna.Internal.Attributes
     internal sealed class AllPortsDependentStringAttribute : StringAttribute
     {
         public AllPortsDependentStringAttribute(
-#pragma warning restore CA1502
                AttributeAccess controllerModeAccess,
                UpdateBehavior updateBehavior,
                int identifier,
